@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using System.Reflection;
+
+namespace Garranix.Tools
+{
+    internal class ModuleInitializer
+    {
+        public static void Run()
+        {
+            AppDomain.CurrentDomain.AssemblyResolve += CurrentDomainAssemblyResolve;
+        }
+
+        private static Assembly CurrentDomainAssemblyResolve(object sender, ResolveEventArgs args)
+        {
+            var ns = typeof(ModuleInitializer).Namespace;
+            var sAssemblyName = ns + ".Resources." + new AssemblyName(args.Name).Name + ".dll";
+            return LoadAssemblyFromResource(sAssemblyName);
+        }
+
+        private static Assembly LoadAssemblyFromResource(string sResourceName)
+        {
+            using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(sResourceName))
+            {
+                // Returning null lets the runtime carry on with normal resolution failure when no
+                // matching resource exists.
+                if (stream == null) return null;
+
+                var block = new byte[stream.Length];
+                stream.Read(block, 0, block.Length);
+
+                var vDll = Assembly.Load(block);
+                return vDll;
+            }
+        }
+    }
+}
