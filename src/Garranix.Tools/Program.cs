@@ -113,14 +113,14 @@ namespace Garranix.Tools
                 // The SP levels are read for both registry views on every platform, but each one
                 // is written only when the matching runtime flag is set. A level of 0 adds no SP
                 // suffix.
-                int spLevelVC12009R64 = VcRedistributablesDetection.GetVCRedist2005SPLevel(RegistryView.Registry64);
+                int spLevelVC8R64 = VcRedistributablesDetection.GetVCRedist2005SPLevel(RegistryView.Registry64);
                 int spLevelVC9R64 = VcRedistributablesDetection.GetVCRedist2008SPLevel(RegistryView.Registry64);
-                int spLevelVC12009R32 = VcRedistributablesDetection.GetVCRedist2005SPLevel();
+                int spLevelVC8R32 = VcRedistributablesDetection.GetVCRedist2005SPLevel();
                 int spLevelVC9R32 = VcRedistributablesDetection.GetVCRedist2008SPLevel();
 
                 // Write vc installations.
                 if (vc64Installed.HasFlag(VcRedistributables.VC8))
-                    TheLog.WriteLine("VC 8.0 " + (spLevelVC12009R64 > 0 ? "SP" + spLevelVC12009R64 : ""));
+                    TheLog.WriteLine("VC 8.0 " + (spLevelVC8R64 > 0 ? "SP" + spLevelVC8R64 : ""));
                 if (vc64Installed.HasFlag(VcRedistributables.VC9))
                     TheLog.WriteLine("VC 9.0 " + (spLevelVC9R64 > 0 ? "SP" + spLevelVC9R64 : ""));
                 if (vc64Installed.HasFlag(VcRedistributables.VC10))
@@ -128,7 +128,7 @@ namespace Garranix.Tools
                 if (vc64Installed.HasFlag(VcRedistributables.VC11))
                     TheLog.WriteLine("VC 11.0 ");
                 if (vc32Installed.HasFlag(VcRedistributables.VC8))
-                    TheLog.WriteLine("VC x86 8.0 " + (spLevelVC12009R32 > 0 ? "SP" + spLevelVC12009R32 : ""));
+                    TheLog.WriteLine("VC x86 8.0 " + (spLevelVC8R32 > 0 ? "SP" + spLevelVC8R32 : ""));
                 if (vc32Installed.HasFlag(VcRedistributables.VC9))
                     TheLog.WriteLine("VC x86 9.0 " + (spLevelVC9R32 > 0 ? "SP" + spLevelVC9R32 : ""));
                 if (vc32Installed.HasFlag(VcRedistributables.VC10))
