@@ -103,11 +103,10 @@ namespace Garranix.Tools
                 TheLog.WriteLine();
                 TheLog.WriteLine("VC Redistributables");
                 TheLog.WriteLine("---------");
-                WindowsVersionDetection windowsDetector = new WindowsVersionDetection();
                 VcRedistributables vc32Installed = VcRedistributablesDetection.GetInstalledRedistributables();
                 // Casting 0 to the flags enum means no flags are set, so on a 32-bit platform no
                 // x64 runtime lines are written.
-                VcRedistributables vc64Installed = windowsDetector.Is64BitPlatform
+                VcRedistributables vc64Installed = windowsVersion.Is64BitPlatform
                     ? VcRedistributablesDetection.GetInstalledRedistributables(false)
                     : 0;
                 // The SP levels are read for both registry views on every platform, but each one
