@@ -16,13 +16,13 @@ namespace Garranix.Tools
         private static Assembly CurrentDomainAssemblyResolve(object sender, ResolveEventArgs args)
         {
             var ns = typeof(ModuleInitializer).Namespace;
-            var sAssemblyName = ns + ".Resources." + new AssemblyName(args.Name).Name + ".dll";
-            return LoadAssemblyFromResource(sAssemblyName);
+            var resourceName = ns + ".Resources." + new AssemblyName(args.Name).Name + ".dll";
+            return LoadAssemblyFromResource(resourceName);
         }
 
-        private static Assembly LoadAssemblyFromResource(string sResourceName)
+        private static Assembly LoadAssemblyFromResource(string resourceName)
         {
-            using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(sResourceName))
+            using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
             {
                 // Returning null lets the runtime carry on with normal resolution failure when no
                 // matching resource exists.
@@ -31,8 +31,7 @@ namespace Garranix.Tools
                 var block = new byte[stream.Length];
                 stream.Read(block, 0, block.Length);
 
-                var vDll = Assembly.Load(block);
-                return vDll;
+                return Assembly.Load(block);
             }
         }
     }
