@@ -57,7 +57,6 @@ namespace Garranix.Tests
                     + "  DefaultData : D:\\{0}\\Data\n  DefaultLog : E:\\{0}\\Log\n  BackupDirectory : F:\\{0}\\Backup\n", instance), report);
         }
 
-
         [Fact]
         public void ReportsIisWithAspAndAspNet()
         {
